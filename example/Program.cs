@@ -113,6 +113,7 @@ public static class Host {
 		var worm = Add<WormInput>("Worm", null, -30, 4);
 		worm.wormBody = New("WormBody", worm.gameObject);
 		worm.wormHead = New("WormHead", worm.gameObject, -1);
+		worm.chubbyWormBounds = new Rect { width = .6f, height = .6f };
 		Add<Collider>("BodyHinge", worm.wormBody, 1);
 		worm.diggingEffect = Add<ParticleSystem>("DiggingEffect", worm.gameObject);
 		worm.bloodEffect = Add<ParticleSystem>("BloodEffect", worm.gameObject);
