@@ -122,7 +122,6 @@ namespace UnityEngine {
 		public Transform transform => gameObject.transform;
 		public bool enabled = true;
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
-		public T GetComponentInChildren<T>() where T : Component => gameObject.GetComponentInChildren<T>();
 	}
 
 	public class MonoBehaviour : Component {
@@ -193,7 +192,8 @@ namespace UnityEngine {
 
 	public class AudioSource : Component {
 		public AudioClip clip;
-		public float volume = 1;
+		float level = 1;
+		public float volume { get => level; set => level = Math.Clamp(value, 0, 1); }
 		public void Play() { PlayClipAtPoint(clip, Vector3.zero); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { Console.WriteLine("Sound: " + clip.name); }
 	}
