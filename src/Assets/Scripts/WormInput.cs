@@ -109,10 +109,10 @@ public class WormInput : MonoBehaviour {
 	}
 
 	public void ShoveCloseShovel () {
-		float shovelYPos = 3;
+		float safeDistance = 3;
 		
 		Debug.Log ("Last: " + posAtLastAttack + ", cur: " + transform.position.x + " diff: " + (posAtLastAttack - transform.position.x));
-		if (posAtLastAttack - transform.position.x < shovelYPos) {
+		if (posAtLastAttack - transform.position.x < safeDistance) {
 			ShoveKillShovel();
 			return;
 		}
