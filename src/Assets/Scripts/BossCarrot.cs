@@ -22,12 +22,12 @@ public class BossCarrot : MonoBehaviour {
 	void Update () {
 		if (fadeScreen) {
 			foreach (GameObject s in screen) {
-				Renderer screen = s.GetComponent<Renderer> ();
-				Color c = screen.material.color;
+				Renderer screenRenderer = s.GetComponent<Renderer> ();
+				Color c = screenRenderer.material.color;
 				
 				Color n = new Color (c.r, c.g, c.b, c.a - .5f * Time.deltaTime);
 				if (c.a > 0f) {
-					screen.material.color = n;
+					screenRenderer.material.color = n;
 				}
 			}
 		}
