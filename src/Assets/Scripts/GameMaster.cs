@@ -45,8 +45,7 @@ public class GameMaster : MonoBehaviour {
 	private static GameMaster CreateGameMaster()
 	{
 		GameObject gameMasterObj = new GameObject("GameMaster");
-		GameMaster newGameMasterObj = gameMasterObj.AddComponent<GameMaster>();
-		return newGameMasterObj;
+		return gameMasterObj.AddComponent<GameMaster>();
 	}
 
 	private void Awake()
