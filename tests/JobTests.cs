@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job of shared/JOBS.md played through the example host with a player's commands.
+// Each thing the game offers, played through the example host with a player's commands.
 public class JobTests {
 	StringWriter output = new StringWriter();
 
@@ -31,7 +31,7 @@ public class JobTests {
 	static readonly string[] stroke = { "move 400 400", "wait 0.15", "move 400 100", "wait 0.15" };
 
 	[Fact]
-	public void J1_MenuPausesAndResumesAfterPlay_QuitsBefore() {
+	public void MenuPausesAndResumesAfterPlay_QuitsBefore() {
 		var menu = Get<Menu>("UI");
 		Play("send UI PlayGame");
 		Assert.False(menu.menuParent.activeSelf || menu.titleText.gameObject.activeSelf);
@@ -45,7 +45,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J1_MenuCreditsEffectsAndLink() {
+	public void MenuCreditsEffectsAndLink() {
 		var menu = Get<Menu>("UI");
 		Play("wait 0.1", "send UI ShowCredits", "wait 2");
 		Assert.True(menu.credits.activeSelf && !menu.menuParent.activeSelf);
@@ -59,7 +59,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J2_J3_GameMasterAndEffectsLiveOnThroughALevelChange() {
+	public void GameMasterAndEffectsLiveOnThroughALevelChange() {
 		Assert.DoesNotContain("Loaded level 2", Play("load 1", "wait 0.1", "send UI ToggleEffects", "send Worm CompleteScene", "wait 3.9"));
 		var master = GameMaster.Instance;
 		Assert.True(Get<Menu>("UI").ScreenFade.alpha > .9f);
@@ -72,7 +72,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J4_InstructionsStayHiddenOnceSeen() {
+	public void InstructionsStayHiddenOnceSeen() {
 		File.Delete(Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt"));
 		Play("load 1", "wait 0.1");
 		Assert.NotNull(GameObject.Find("Info"));
@@ -81,7 +81,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J5_IntroPlaysAfterPlayThenLoadsLevel1() {
+	public void IntroPlaysAfterPlayThenLoadsLevel1() {
 		Play("wait 1");
 		Assert.DoesNotContain("intro 1", output.ToString());
 		var fader = Get<Image>("Fader");
@@ -95,7 +95,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J6_WormCrawlsLeftToLevel2() {
+	public void WormCrawlsLeftToLevel2() {
 		Play("load 1", "send UI PlayGame");
 		var worm = Get<WormInput>("Worm");
 		Play("down 200 300", "move 600 300", "wait 0.1");
@@ -110,7 +110,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J7_ShovelMissesAMovingWormAndKillsAStillOne() {
+	public void ShovelMissesAMovingWormAndKillsAStillOne() {
 		Play("load 1", "send UI PlayGame", drag[0], drag[1], drag[2], drag[3], "wait 1", drag[0], drag[1], drag[2], drag[3], "wait 8.5");
 		var shovel = GameObject.Find("Shovel").transform;
 		Assert.Contains("Sound: shovel down", Play("wait 0.6"));
@@ -127,7 +127,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J8_CarrotsShrinkAndTheCameraFollows() {
+	public void CarrotsShrinkAndTheCameraFollows() {
 		Play("load 1", "send UI PlayGame");
 		var carrot = Get<EatCarrot>("Carrot1");
 		var worm = GameObject.Find("Worm").transform;
@@ -140,7 +140,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J9_ShovelDigsOnlyOverTheDigPoint() {
+	public void ShovelDigsOnlyOverTheDigPoint() {
 		Play("load 2", "send UI PlayGame", "wait 0.1");
 		var shovel = GameObject.Find("Shovel").transform;
 		var site = Get<DigCarrot>("DigSite1");
@@ -161,7 +161,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J10_ShredderShredsACarrotThenTakesTheNext() {
+	public void ShredderShredsACarrotThenTakesTheNext() {
 		Play("load 3", "send UI PlayGame", "down 400 100");
 		var shredder = Get<CarrotShredder>("Shredder");
 		var carrot = Get<SkinnedMeshRenderer>("Carrot1");
@@ -176,7 +176,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J11_BossCarrotEndsTheShredder() {
+	public void BossCarrotEndsTheShredder() {
 		Play("load 3", "send UI PlayGame", "down 400 100");
 		var screen = Get<Renderer>("Screen");
 		var farmer = GameObject.Find("Farmer");
@@ -188,7 +188,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J12_OutroFadesAndShowsTheEnd() {
+	public void OutroFadesAndShowsTheEnd() {
 		Play("load 4", "send UI PlayGame", "wait 0.1");
 		GameMaster.Instance.ambience.volume = .25f;
 		var end = Get<Text>("EndText");
@@ -203,7 +203,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J13_DecorationsPanWiggleAndShake() {
+	public void DecorationsPanWiggleAndShake() {
 		Play("wait 1");
 		Assert.Equal(-10, GameObject.Find("Wiggler").transform.localEulerAngles.x, 1);
 		Play("wait 19.1");
@@ -218,7 +218,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J14_WormTestThrowsTheBodyAndHingesTheFallingTail() {
+	public void WormTestThrowsTheBodyAndHingesTheFallingTail() {
 		Play("load 5", "wait 0.1");
 		var hinge = Get<HingeJoint2D>("Tail");
 		Assert.True(hinge.enabled);
